@@ -71,7 +71,7 @@ namespace ZwcadmPlugins_ExceloutNet
         //释放Com对象的使用
         public void Dispose()
         {
-            if (m_excelObject != null)
+            if (m_excelObject != null && Marshal.IsComObject(m_excelObject))
             {
                 Marshal.ReleaseComObject(m_excelObject);
             }
@@ -96,7 +96,15 @@ namespace ZwcadmPlugins_ExceloutNet
         //EXCEL 初始化
         public Excel()
         {
-            m_appType = Type.GetTypeFromProgID(Excel.sProgId);
+            try
+            {
+                m_appType = Type.GetTypeFromProgID(Excel.sProgId);
+            }
+            catch (NotImplementedException)
+            {
+                //无COM激活(如Mono)时，取同目录下的Excel替身
+                m_appType = Type.GetType(Excel.sProgId + ", Excel");
+            }
         }
 
         [DllImport("user32.dll")]
@@ -133,7 +141,7 @@ namespace ZwcadmPlugins_ExceloutNet
             set
             {
                 SetProperty("Visible", value);
-                if (value)
+                if (value && Marshal.IsComObject(m_excelObject))
                 {
                     SwitchToThisWindow(this.Hwnd, false);
                 }
