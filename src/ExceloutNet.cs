@@ -291,7 +291,9 @@ namespace ZwcadmPlugins_ExceloutNet
             bool bNoAlerts = m_app.DisplayAlerts;
 
             m_app.DisplayAlerts = false;
-            InvokeMethod("SaveAs", new Object[1] { sPath });
+            //按扩展名给出文件格式：.xls为Excel 97-2003工作簿(xlExcel8=56)，.cvs为逗号分隔文本(xlCSV=6)，其它为Excel默认格式
+            String sExt = System.IO.Path.GetExtension(sPath).ToLower();
+            InvokeMethod("SaveAs", new Object[2] { sPath, sExt == ".xls" ? 56 : sExt == ".cvs" ? (Object)6 : Type.Missing });
             m_app.DisplayAlerts = bNoAlerts;
         }
 

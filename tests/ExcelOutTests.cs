@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
 using ZwmPEBridgePluginsLib;
 using Xunit;
 
@@ -15,10 +19,12 @@ namespace ExceloutNet.Tests
             Assert.Equal("没有数据可以导出!", sErrorMsg);
         }
 
-        [Fact]
-        public void ExportsEveryRowUnderItsHeadingWithQuantityAndWeightMultiplied()
+        [Theory]
+        [InlineData(".xls")]
+        [InlineData(".cvs")]
+        public void ExportsEveryRowUnderItsHeadingWithQuantityAndWeightMultiplied(string sExt)
         {
-            string sFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
+            string sFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + sExt);
             string[] bom =
             {
                 "NOTE\tCOMPTWT\tRELQTY\tPARTNO",
@@ -34,8 +40,18 @@ namespace ExceloutNet.Tests
                 "ZJ-01-02\t\t6\t\t\t19.5\t焊接",
                 "ZJ-01-03\t\t0\t\t\t36\t",
                 "GB/T 5782\t\t24\t\t\t1.44\t",
-            }, File.ReadAllLines(sFile));
+            }, sExt == ".xls" ? ReadXls(sFile) : File.ReadAllLines(sFile).Select(sLine => sLine.Replace(',', '\t')));
             File.Delete(sFile);
+        }
+
+        //.xls 须是 Excel 97-2003 工作簿，按行读出，单元格之间用制表符分隔
+        static IEnumerable<string> ReadXls(string sFile)
+        {
+            using (FileStream stream = File.OpenRead(sFile))
+            {
+                ISheet sheet = new HSSFWorkbook(stream).GetSheetAt(0);
+                return Enumerable.Range(0, sheet.LastRowNum + 1).Select(i => string.Join("\t", sheet.GetRow(i).Cells.Select(cell => cell.StringCellValue))).ToList();
+            }
         }
 
         [Fact]

@@ -18,12 +18,16 @@ namespace ExceloutNet.Tests
         public static int Export(string[] bomLines, out string sErrorMsg, params string[] answers)
         {
             Queue<string> queue = new Queue<string>(answers);
-            Form answered = null;
+            Form answered = null, shown = null;
+            int nTicks = 0;
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
                 Form form = Application.OpenForms.Count == 0 ? null : Application.OpenForms[Application.OpenForms.Count - 1];
-                if (form == null || form == answered || form.ActiveControl == null)
+                //像用户一样，对话框出现一秒后才回答：Mono 的保存对话框在另一线程读取文件夹，读完前关闭则那个线程出错
+                nTicks = form == shown ? nTicks + 1 : 0;
+                shown = form;
+                if (form == null || form == answered || form.ActiveControl == null || nTicks < 10)
                 {
                     return;
                 }

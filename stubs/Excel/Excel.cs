@@ -1,12 +1,15 @@
 // 替身：Excel 的自动化对象 Excel.Application(本机无 Excel，Mono 也无 COM)。
-// 只含 src/ExceloutNet.cs 在导出时按名称调用的成员；单元格存在内存中，SaveAs 把第一个工作表写成
-// UTF-8 文本：一行一行，单元格之间用制表符分隔。没有窗口，也不写真正的 xls。
+// 只含 src/ExceloutNet.cs 在导出时按名称调用的成员；单元格存在内存中，SaveAs 按 FileFormat 用 NPOI
+// 把第一个工作表写成 .xls 或 .xlsx 工作簿，或写成 UTF-8 的逗号分隔文本。没有窗口。
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 
 namespace Excel
 {
@@ -36,9 +39,36 @@ namespace Excel
     {
         public Worksheets Worksheets { get; } = new Worksheets();
 
-        public void SaveAs(string Filename)
+        //FileFormat 取 Excel 的 XlFileFormat：56 为 Excel 97-2003 工作簿(.xls)，6 为逗号分隔文本，
+        //不给时如 Excel 2007 以后的默认格式，写成 .xlsx 工作簿
+        public void SaveAs(string Filename, object FileFormat = null)
         {
-            File.WriteAllLines(Filename, Worksheets[1].Cells.Select(row => string.Join("\t", row)), Encoding.UTF8);
+            List<List<string>> cells = Worksheets[1].Cells;
+            if (Equals(FileFormat, 6))
+            {
+                File.WriteAllLines(Filename, cells.Select(row => string.Join(",", row.Select(Quote))), Encoding.UTF8);
+                return;
+            }
+            IWorkbook book = Equals(FileFormat, 56) ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
+            ISheet sheet = book.CreateSheet("Sheet1");
+            for (int i = 0; i < cells.Count; i++)
+            {
+                IRow row = sheet.CreateRow(i);
+                for (int j = 0; j < cells[i].Count; j++)
+                {
+                    row.CreateCell(j).SetCellValue(cells[i][j]);
+                }
+            }
+            using (FileStream stream = File.Create(Filename))
+            {
+                book.Write(stream);
+            }
+        }
+
+        //含逗号、引号或换行的单元格加引号，引号双写
+        static string Quote(string sCell)
+        {
+            return sCell.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? sCell : "\"" + sCell.Replace("\"", "\"\"") + "\"";
         }
     }
 
