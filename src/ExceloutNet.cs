@@ -291,9 +291,9 @@ namespace ZwcadmPlugins_ExceloutNet
             bool bNoAlerts = m_app.DisplayAlerts;
 
             m_app.DisplayAlerts = false;
-            //按扩展名给出文件格式：.xls为Excel 97-2003工作簿(xlExcel8=56)，.cvs为逗号分隔文本(xlCSV=6)，其它为Excel默认格式
+            //按扩展名给出文件格式：.xls为Excel 97-2003工作簿(xlExcel8=56)，.csv为逗号分隔文本(xlCSV=6)，其它为Excel默认格式
             String sExt = System.IO.Path.GetExtension(sPath).ToLower();
-            InvokeMethod("SaveAs", new Object[2] { sPath, sExt == ".xls" ? 56 : sExt == ".cvs" ? (Object)6 : Type.Missing });
+            InvokeMethod("SaveAs", new Object[2] { sPath, sExt == ".xls" ? 56 : sExt == ".csv" ? (Object)6 : Type.Missing });
             m_app.DisplayAlerts = bNoAlerts;
         }
 
@@ -423,7 +423,7 @@ namespace ZwcadmPlugins_ExceloutNet
             SaveFileDialog fileDialog = new SaveFileDialog();
             fileDialog.AddExtension = true;
             fileDialog.DefaultExt = "xls";
-            fileDialog.Filter = "Xls Files(*.xls)|*.xls|Cvs Files(*.cvs)|*.cvs|All Files(*.*)|*.*";
+            fileDialog.Filter = "Xls Files(*.xls)|*.xls|Csv Files(*.csv)|*.csv|All Files(*.*)|*.*";
             if (fileDialog.ShowDialog() != DialogResult.OK)
             {
                 bSucceeded = (int)BSucceeded.NotSucceeded;

@@ -21,7 +21,7 @@ namespace ExceloutNet.Tests
 
         [Theory]
         [InlineData(".xls")]
-        [InlineData(".cvs")]
+        [InlineData(".csv")]
         public void ExportsEveryRowUnderItsHeadingWithQuantityAndWeightMultiplied(string sExt)
         {
             string sFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + sExt);
