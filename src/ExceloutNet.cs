@@ -288,13 +288,13 @@ namespace ZwcadmPlugins_ExceloutNet
         /// <param name="sPath"></param>
         public void Save(String sPath)
         {
-            bool bNoAlerts = m_app.DisplayAlerts;
+            bool bDisplayAlerts = m_app.DisplayAlerts;
 
             m_app.DisplayAlerts = false;
             //按扩展名给出文件格式：.xls为Excel 97-2003工作簿(xlExcel8=56)，.csv为逗号分隔文本(xlCSV=6)，其它为Excel默认格式
             String sExt = System.IO.Path.GetExtension(sPath).ToLower();
             InvokeMethod("SaveAs", new Object[2] { sPath, sExt == ".xls" ? 56 : sExt == ".csv" ? (Object)6 : Type.Missing });
-            m_app.DisplayAlerts = bNoAlerts;
+            m_app.DisplayAlerts = bDisplayAlerts;
         }
 
         /// <summary>
@@ -463,8 +463,8 @@ namespace ZwcadmPlugins_ExceloutNet
                 int nComptwt = m_wrapper.listNames.IndexOf("COMPTWT");
                 for (int i = 0; i < sList.GetLength(0); i++)
                 {
-                    sList[i, nRelqty] = StringMutil(sList[i, nRelqty], nNumber);
-                    sList[i, nComptwt] = StringMutil(sList[i, nComptwt], nNumber);
+                    sList[i, nRelqty] = StringMultiply(sList[i, nRelqty], nNumber);
+                    sList[i, nComptwt] = StringMultiply(sList[i, nComptwt], nNumber);
                 }
             }
             catch (Exception)
@@ -536,7 +536,7 @@ namespace ZwcadmPlugins_ExceloutNet
         /// <param name="p"></param>
         /// <param name="nNumber"></param>
         /// <returns></returns>
-        private string StringMutil(string p, int nNumber)
+        private string StringMultiply(string p, int nNumber)
         {
             double dResult = 0;
             int nResult = 0;
