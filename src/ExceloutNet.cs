@@ -270,7 +270,7 @@ namespace ZwcadmPlugins_ExceloutNet
         {
             get
             {
-                return new Worksheets((Excel)m_app, GetProperty("Worksheets"));
+                return new Worksheets(m_app, GetProperty("Worksheets"));
             }
         }
 
@@ -438,7 +438,7 @@ namespace ZwcadmPlugins_ExceloutNet
             try
             {
                 m_wrapper = new Zwcadm.WapperZwmApp();
-                //3.1.获取明细表名称、标题及值
+                //获取明细表名称、标题及值
                 if (m_wrapper.listLabels.Count == 0 || m_wrapper.listLabels.Count != m_wrapper.listNames.Count)
                 {
                     bSucceeded = (int)BSucceeded.NotSucceeded;
